@@ -1455,6 +1455,13 @@ namespace VBReport
 
         private void GetWorkFile(bool bDelete)
         {
+            // A discarded report closes the engine's book unsaved, so that the next Start can
+            // begin pages again.
+            if (this.m_bOpen)
+            {
+                this.m_XlsCrtR.CloseBook(false);
+            }
+            this.m_bOpen = this.m_bBegin = this.m_bUseStartNext = false;
         }
 
         private void ClearReport()
