@@ -851,6 +851,8 @@ namespace VBReport
                 // running maximum page count and to the file's page count.
                 FromTo to = new FromTo(strPage);
                 int total = to.Total;
+                // PageNext adds this page's count again for each later block that ends in a break.
+                this.m_nPage = total;
                 this.m_nMaxPage += total;
                 SheetData data = new SheetData();
                 // The counter is pre-incremented, so the first page is named "Name (1)". A string

@@ -12,7 +12,8 @@ namespace VBReport.Tests
     internal static class Design
     {
         /// <summary>
-        /// A book with one sheet "Sheet1"; each cell is given as "B2=text".
+        /// A book with one sheet "Sheet1"; each cell is given as "B2=text", a defined name as
+        /// "#Name=B2:C3".
         /// </summary>
         internal static byte[] Bytes(bool bXlsx, params string[] strCells)
         {
@@ -21,6 +22,13 @@ namespace VBReport.Tests
             foreach (string strCell in strCells)
             {
                 string[] strParts = strCell.Split(new char[] { '=' }, 2);
+                if (strParts[0].StartsWith("#"))
+                {
+                    IName name = book.CreateName();
+                    name.NameName = strParts[0].Substring(1);
+                    name.RefersToFormula = "Sheet1!" + strParts[1];
+                    continue;
+                }
                 CellReference cellRef = new CellReference(strParts[0]);
                 IRow row = sheet.GetRow(cellRef.Row) ?? sheet.CreateRow(cellRef.Row);
                 row.CreateCell(cellRef.Col).SetCellValue(strParts[1]);
