@@ -75,12 +75,14 @@ namespace VBReport.Tests
             string strOut = Path.GetTempFileName();
             using (XlsReport report = new XlsReport())
             {
+                // Held from before the report, Out cancels the open page as it stands.
+                XlsOut output = report.Out;
                 report.FileName = Design.File(false, "A1=**Name");
                 report.Start.File();
                 report.Page.Begin("Sheet1", "1");
                 report.Cell("**Name").Value = "discarded";
-                report.Out.Cancel();
-                report.Out.File(strOut);
+                output.Cancel();
+                output.File(strOut);
                 Assert.Equal(xlErrorNo.errSaveAbort, report.ErrorNo);
 
                 report.Start.File();

@@ -392,21 +392,15 @@ namespace XlsCrtR
         public XlsCrtCell Pos(int sx, int sy, int ex, int ey)
         {
             this.m_alPos.Clear();
-            if (!this.Ready())
-            {
-            }
-            else if ((sx < 0) || (sy < 0) || (ex < sx) || (ey < sy))
+            if (this.Ready() && ((sx < 0) || (sy < 0) || (ex < sx) || (ey < sy)))
             {
                 this.m_nErrorNo = xlErrorNo.errParam;
             }
-            else
+            for (int y = sy; (this.m_nErrorNo == xlErrorNo.errNoError) && (y <= ey); y++)
             {
-                for (int y = sy; y <= ey; y++)
+                for (int x = sx; x <= ex; x++)
                 {
-                    for (int x = sx; x <= ex; x++)
-                    {
-                        this.m_alPos.Add(new Point(x, y));
-                    }
+                    this.m_alPos.Add(new Point(x, y));
                 }
             }
             return this.m_Cell;
