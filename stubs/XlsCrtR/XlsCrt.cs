@@ -744,13 +744,18 @@ namespace XlsCrtR
         private List<ICell> LineCells(bool bRow, ISheet sheet, int n)
         {
             List<ICell> alCell = new List<ICell>();
+            if (bRow)
+            {
+                IRow line = sheet.GetRow(n);
+                if (line != null)
+                {
+                    alCell.AddRange(line);
+                }
+                return alCell;
+            }
             foreach (IRow row in sheet)
             {
-                if (bRow && (row.RowNum == n))
-                {
-                    alCell.AddRange(row);
-                }
-                else if (!bRow && (row.GetCell(n) != null))
+                if (row.GetCell(n) != null)
                 {
                     alCell.Add(row.GetCell(n));
                 }
