@@ -877,6 +877,7 @@ namespace VBReport
                     {
                         this.SetError(xlErrorNo.errNotSheet);
                         this.m_XlsCrtR.CloseBook(false);
+                        this.m_bOpen = false;
                         this.m_bBegin = false;
                     }
                     else
@@ -1112,7 +1113,7 @@ namespace VBReport
             }
             else
             {
-                FileStream stream;
+                FileStream stream = null;
                 try
                 {
                     // FileMode.Open fails when no report was started, because the name is then
@@ -1133,7 +1134,14 @@ namespace VBReport
                     this.SetError(xlErrorNo.errSaveAbort);
                     return;
                 }
-                stream.Close();
+                finally
+                {
+                    // The work file is closed on every path, also when writing to strm throws.
+                    if (stream != null)
+                    {
+                        stream.Close();
+                    }
+                }
                 this.SetError(xlErrorNo.errNoError);
             }
         }
@@ -1510,13 +1518,14 @@ namespace VBReport
                 }
                 // An empty prefix and a unique value of zero make the API create the file itself
                 // and return its full name. The buffer is sized to the 260-character path limit.
-                GetTempFileName(strPathName, "", 0, sbTempFileName);
-                this.m_FileData.strFileName = sbTempFileName.ToString();
+                // A zero return means the call failed, for example on a missing or read-only
+                // folder, and the same fallback is used as when the call throws.
+                this.m_FileData.strFileName = (GetTempFileName(strPathName, "", 0, sbTempFileName) == 0) ? Path.GetTempFileName() : sbTempFileName.ToString();
             }
             catch
             {
-                // This is the fallback when the native call throws. The framework method also
-                // creates a zero-byte file in the user temp folder.
+                // This is the fallback when the native call throws or fails. The framework method
+                // also creates a zero-byte file in the user temp folder.
                 this.m_FileData.strFileName = Path.GetTempFileName();
             }
             // A design file is used by both the file path and the embedded-bytes path. Only

@@ -120,6 +120,8 @@ namespace VBReport.Tests
                 report.Page.Begin("Other", "1");
                 Assert.Equal(xlErrorNo.errNotSheet, report.ErrorNo);
                 Assert.Equal("指定したシートがありません。", report.ErrorMessage);
+                report.Page.Begin("Sheet1", "1");
+                Assert.Equal(xlErrorNo.errStartOut, report.ErrorNo);
 
                 report.Start.File();
                 report.FileName = report.FileName;
