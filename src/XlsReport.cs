@@ -298,8 +298,7 @@ namespace VBReport
 
         public Size GetMaxData()
         {
-            // The value 1 is passed through as the engine's xlPoint value.
-            Size size = this.m_XlsCrtR.MaxData((global::XlsCrtR.xlPoint)1);
+            Size size = this.m_XlsCrtR.MaxData(global::XlsCrtR.xlPoint.pxlNowValue);
             this.SetError((xlErrorNo)this.m_XlsCrtR.ErrorNo);
             return size;
         }
@@ -749,10 +748,9 @@ namespace VBReport
 
                 if (this.m_strErrorMessage == null)
                 {
-                    string str2 = "エラーメッセージが取得できません。";
-                    return (string) str2.Clone();
+                    return "エラーメッセージが取得できません。";
                 }
-                return (string) this.m_strErrorMessage.Clone();
+                return this.m_strErrorMessage;
             }
         }
 
@@ -810,7 +808,7 @@ namespace VBReport
             }
             else
             {
-                this.m_bytes = new byte[(int) (bytes.Length - 1) + 1];
+                this.m_bytes = new byte[bytes.Length];
                 bytes.CopyTo(this.m_bytes, 0);
                 this.CreateReport();
             }
@@ -860,7 +858,7 @@ namespace VBReport
                 data.strSheetName = string.Format("{0:#} ({1:#})", strSheetName, this.m_nSheetCount += 1);
                 data.strPage = strPage;
                 data.nPageCount = total;
-                this.m_FileData.nPageCount = this.m_FileData.nPageCount + total;
+                this.m_FileData.nPageCount += total;
                 this.m_FileData.alSheetData.Add(data);
                 // The view data is reset because the sheet list has changed and any earlier page
                 // layout is out of date.
@@ -883,20 +881,14 @@ namespace VBReport
                     else
                     {
                         this.m_XlsCrtR.CopySheet(this.m_nSheetNo, sheetCount, "");
-                        XlsCrt xlsCrtR = this.m_XlsCrtR;
-                        int num2 = sheetCount;
-                        this.m_nSheetNo = num2;
-                        xlsCrtR.SheetNo = num2;
+                        this.m_XlsCrtR.SheetNo = this.m_nSheetNo = sheetCount;
                         this.m_bBegin = true;
                     }
                 }
                 else
                 {
                     this.m_XlsCrtR.CopySheet(0, sheetCount, "");
-                    XlsCrt xlsCrtR = this.m_XlsCrtR;
-                    int num2 = sheetCount;
-                    this.m_nSheetNo = num2;
-                    xlsCrtR.SheetNo = num2;
+                    this.m_XlsCrtR.SheetNo = this.m_nSheetNo = sheetCount;
                     this.m_bBegin = true;
                 }
             }
@@ -940,17 +932,16 @@ namespace VBReport
         {
             if (this.m_bUseStartNext)
             {
-                bool flag = (this.m_nRowIndex == 0) ? true : false;
+                bool firstBlock = (this.m_nRowIndex == 0);
                 this.m_XlsCrtR.SheetNo = this.m_nSheetNo + 1;
-                int num = this.m_nRowCount;
+                int rowCount = this.m_nRowCount;
                 // A count of -1 means "use the sheet's used area". The height is increased by one
                 // to turn it into a row count; for example, a height of 19 copies 20 rows.
-                if (num == -1)
+                if (rowCount == -1)
                 {
-                    Size size = this.m_XlsCrtR.MaxArea(global::XlsCrtR.xlPoint.pxlNowValue);
-                    num = (size.Height += 1);
+                    rowCount = this.m_XlsCrtR.MaxArea(global::XlsCrtR.xlPoint.pxlNowValue).Height + 1;
                 }
-                this.m_XlsCrtR.RowCopyEx(this.m_nSheetNo + 2, this.m_nStartRow, this.m_nRowIndex, num);
+                this.m_XlsCrtR.RowCopyEx(this.m_nSheetNo + 2, this.m_nStartRow, this.m_nRowIndex, rowCount);
                 // On a copy failure, the block stays open and m_nRowIndex does not move, so the
                 // caller can see errLocate and stop.
                 if (this.m_XlsCrtR.ErrorNo != global::XlsCrtR.xlErrorNo.errNoError)
@@ -959,14 +950,14 @@ namespace VBReport
                 }
                 else
                 {
-                    this.m_nRowIndex += num;
+                    this.m_nRowIndex += rowCount;
                     // A break places a page break on the output sheet at the first row after the
                     // copied block. It also raises this page's count in the sheet list.
                     if (bBreak)
                     {
                         this.m_XlsCrtR.SheetNo = this.m_nSheetNo + 2;
                         this.m_XlsCrtR.Pos(0, this.m_nRowIndex).Break = true;
-                        if (!flag)
+                        if (!firstBlock)
                         {
                             // The first block's pages were already counted in PageBegin, so only
                             // the later blocks add to the maximum.
@@ -1001,19 +992,19 @@ namespace VBReport
                 // down to m_nSheetNo and takes over the page name.
                 this.m_XlsCrtR.DelSheet(this.m_nSheetNo, 2);
                 this.m_XlsCrtR.SheetName = data.strSheetName;
-                int num = 0;
-                int num2 = 0;
-                this.m_XlsCrtR.GetBreakCnt(ref num, ref num2);
+                int rowBreaks = 0;
+                int columnBreaks = 0;
+                this.m_XlsCrtR.GetBreakCnt(ref rowBreaks, ref columnBreaks);
                 // The page string is rebuilt from the actual breaks. For example, 3 starts with 2
                 // breaks give 3 * (2 + 1) = 9, which becomes "1-9"; one start with no breaks gives
                 // "1".
-                if ((this.m_nStartPage == 1) && (num == 0))
+                if ((this.m_nStartPage == 1) && (rowBreaks == 0))
                 {
                     data.strPage = string.Format("{0:#}", this.m_nStartPage);
                 }
                 else
                 {
-                    this.m_nStartPage *= num += 1;
+                    this.m_nStartPage *= rowBreaks + 1;
                     data.strPage = string.Format("1-{0:#}", this.m_nStartPage);
                 }
                 this.m_FileData.alSheetData[this.m_nSheetCount - 1] = data;
@@ -1036,10 +1027,10 @@ namespace VBReport
 
         internal void SetPageName(string strPageName)
         {
-            // The name must be under 32 characters (0x20), must not contain \ / : [ ] ? *, and
+            // The name must be under 32 characters, must not contain \ / : [ ] ? *, and
             // must not match an existing sheet. These are the same rules spreadsheet sheet names
             // follow.
-            if (strPageName.Length >= 0x20)
+            if (strPageName.Length >= 32)
             {
                 this.SetError(xlErrorNo.errParam);
             }
@@ -1048,7 +1039,7 @@ namespace VBReport
                 for (int i = 0; i < strPageName.Length; i++)
                 {
                     char ch = strPageName[i];
-                    if (((((ch == '\\') || (ch == '/')) || ((ch == ':') || (ch == '['))) || (((ch == ']') || (ch == '?')) || (ch == '*'))))
+                    if ((ch == '\\') || (ch == '/') || (ch == ':') || (ch == '[') || (ch == ']') || (ch == '?') || (ch == '*'))
                     {
                         this.SetError(xlErrorNo.errParam);
                         return;
@@ -1119,7 +1110,7 @@ namespace VBReport
                     // FileMode.Open fails when no report was started, because the name is then
                     // empty and ArgumentException maps to errInvalidFileName.
                     stream = new FileStream(this.m_FileData.strFileName, FileMode.Open);
-                    byte[] buffer = new byte[(int) (stream.Length - 1) + 1];
+                    byte[] buffer = new byte[stream.Length];
                     stream.Read(buffer, 0, (int) stream.Length);
                     strm.Write(buffer, 0, (int) stream.Length);
                 }
@@ -1640,8 +1631,7 @@ namespace VBReport
             {
                 XlsReportProgressArgs e = new XlsReportProgressArgs(nType, nCount, nTotal, stop);
                 this.OnProgress(e);
-                stop = e.Stop;
-                return stop;
+                return e.Stop;
             }
 
             this.m_Progress.SetPage(nTotal, nCount);
