@@ -13,12 +13,12 @@ namespace VBReport
 
         public void File(string strFileName)
         {
-            this.m_XlsReport.OutFile2(strFileName);
+            this.m_XlsReport.OutFile(strFileName);
         }
 
         public void File(Stream strm)
         {
-            this.m_XlsReport.OutFile2(strm);
+            this.m_XlsReport.OutFile(strm);
         }
 
         public void PDF(string strFileName)

@@ -1060,7 +1060,7 @@ namespace VBReport
             }
         }
 
-        internal void OutFile2(string strFileName)
+        internal void OutFile(string strFileName)
         {
             if ((strFileName == null) || (strFileName.Length == 0))
             {
@@ -1085,7 +1085,7 @@ namespace VBReport
                     this.SetError(xlErrorNo.errSaveAbort);
                     return;
                 }
-                this.OutFile2(strm);
+                this.OutFile(strm);
                 // The file stream is closed here because this overload created it. The Stream
                 // overload leaves the stream open.
                 strm.Close();
@@ -1096,7 +1096,7 @@ namespace VBReport
         /// This copies the closed work file byte for byte into the caller's stream. The stream is
         /// not closed here, and its position is left after the written data.
         /// </summary>
-        internal void OutFile2(Stream strm)
+        internal void OutFile(Stream strm)
         {
             if ((this.m_FileData.alSheetData.Count == 0) || (strm == null))
             {
@@ -1382,11 +1382,11 @@ namespace VBReport
             }
         }
 
-        internal bool PDFIsRegacyFontStyle
+        internal bool PDFIsLegacyFontStyle
         {
             set
             {
-                this.m_XlsView.PDFIsRegacyFontStyle = value;
+                this.m_XlsView.PDFIsLegacyFontStyle = value;
             }
         }
 

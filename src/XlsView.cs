@@ -35,7 +35,7 @@ namespace VBReport
         private string[] m_strEmbedFonts;
         private int m_nQuality;
         private bool m_bReplaceYenSign;
-        private bool m_bRegacyFontStyle;
+        private bool m_bLegacyFontStyle;
 
         internal XlsView(XlsReport xlsReport)
         {
@@ -151,11 +151,11 @@ namespace VBReport
             }
         }
 
-        internal bool PDFIsRegacyFontStyle
+        internal bool PDFIsLegacyFontStyle
         {
             set
             {
-                this.m_bRegacyFontStyle = value;
+                this.m_bLegacyFontStyle = value;
             }
         }
 
